@@ -1,0 +1,25 @@
+namespace MiveNo.Basket.ConfiguratorInterface.Configuration
+{
+    using AutoMapper;
+    using MiveNo.Basket.ConfiguratorInterface.Common;
+
+    public abstract class BasketItemMappingProfile<TSource, Tdestination> : Profile
+    {
+        public BasketItemMappingProfile()
+        {
+            this.CreateMap<string, BasketItemDataProperty>()
+                .ForMember(d => d.Value, opt => opt.MapFrom(src => src));
+
+            this.CreateMap<int, BasketItemDataProperty>()
+                .ForMember(d => d.Value, opt => opt.MapFrom(src => src.ToString()));
+
+            this.CreateMap<bool, BasketItemDataProperty>()
+                .ForMember(d => d.Value, opt => opt.MapFrom(src => src.ToString()));
+
+            this.CreateMap<decimal, BasketItemDataProperty>()
+                .ForMember(d => d.Value, opt => opt.MapFrom(src => src.ToString()));
+
+            this.CreateMap<TSource, Tdestination>();
+        }
+    }
+}
