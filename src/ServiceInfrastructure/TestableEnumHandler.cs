@@ -59,6 +59,17 @@ namespace MiveNo.Basket.ServiceInfrastructure
             await this.GetAndSetOptionsAndSelectedValue(state);
         }
 
+        private async Task GetAndSetOptionsAndSelectedValue(TState state)
+        {
+            var options = await this.RepositorySource.Get<TRepository>().GetAllAsync(state.Result);
+            state.Result.SetPropertyValue(this.OptionsExpression, options);
+
+            // With no options nothing is selected.
+            var requestedValue = PropertyAccessLambdaExtensions.GetPropertyValue(state.Request, this.ValueExpression);
+            var selectedValue = options.GetDefaultParameterById(requestedValue, null);
+            PropertyAccessLambdaExtensions.SetPropertyValue(state.Result, this.ValueExpression, selectedValue);
+        }
+
         protected virtual void DoAssignmentsOnShortProcessing(TState state)
         {
             // ValueExpression is declared on TSelection, which both request and result derive

@@ -96,6 +96,7 @@ public abstract class TestableHandler<TRequest, TResult, TState, TRepositorySour
         if (val == null)
         {
             state.Log?.AppendLine($"{prefix}{name} = (null)");
+            return;
         }
 
         Type baseType = type != null ? Nullable.GetUnderlyingType(type) ?? type : null;

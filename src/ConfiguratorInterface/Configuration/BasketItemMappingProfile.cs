@@ -8,7 +8,8 @@ namespace MiveNo.Basket.ConfiguratorInterface.Configuration
         public BasketItemMappingProfile()
         {
             this.CreateMap<string, BasketItemDataProperty>()
-                .ForMember(d => d.Value, opt => opt.MapFrom(src => src));
+                .ForMember(d => d.Value, opt => opt.MapFrom(src => src))
+                .ForMember(d => d.Order, opt => opt.Ignore()); // not from string's Enumerable.Order()
 
             this.CreateMap<int, BasketItemDataProperty>()
                 .ForMember(d => d.Value, opt => opt.MapFrom(src => src.ToString()));

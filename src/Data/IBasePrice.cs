@@ -1,0 +1,8 @@
+namespace MiveNo.Data;
+
+public interface IBasePrice
+{
+    decimal? PurchasePrice { get; }
+
+    decimal? SalesPrice { get; }
+}

@@ -1,0 +1,8 @@
+namespace MiveNo.Data;
+
+/// <summary>
+/// A configuration whose values are chosen from option lists.
+/// </summary>
+public interface IConfigurationSelection : IConfiguration
+{
+}

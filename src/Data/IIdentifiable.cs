@@ -1,0 +1,8 @@
+namespace MiveNo.Data;
+
+public interface IIdentifiable
+{
+    string Id { get; }
+
+    string DisplayName { get; }
+}

@@ -1,0 +1,8 @@
+namespace MiveNo.Basket.ServiceInfrastructure
+{
+    public enum HandlerType
+    {
+        Sequential,
+        Async,
+    }
+}
