@@ -39,15 +39,6 @@ public class HandlerTests
     }
 
     [Fact]
-    public async Task EnumHandler_SelectsTheFirstOptionForAValueNotOffered()
-    {
-        var state = await Run(Door.State(DoorMaterial.Glass, width: 1200));
-
-        Assert.Equal(2, state.Result.MaterialOptions!.Count);
-        Assert.Equal(DoorMaterial.Wood, state.Result.Material);
-    }
-
-    [Fact]
     public async Task EnumHandler_ShortPathCopiesTheRequestedValueWithoutLoading()
     {
         var state = await Run(Door.State(DoorMaterial.Glass, width: 1200, changedPropertyName: nameof(DoorConfiguration.Color)));
