@@ -10,7 +10,8 @@ namespace MiveNo.Basket.Tests;
 public class BasketTests
 {
     /// <summary>
-    /// The root's group holds the element "Door" and a group that holds the item's own element.
+    /// The root's group holds the element "Door" and a group that holds the item's own element,
+    /// beside a hundred empty sibling groups.
     /// </summary>
     public class NestedOverviewCreator : BaseOverviewCreator<string>
     {
@@ -18,6 +19,7 @@ public class BasketTests
         {
             var inner = new BasketItemDescriptionGroup { Elements = new() { new() { Text = itemDetails } } };
             result.Groups = new() { new() { Groups = new() { inner }, Elements = new() { new() { Text = "Door" } } } };
+            result.Groups.AddRange(Enumerable.Range(0, 100).Select(_ => new BasketItemDescriptionGroup()));
         }
     }
 
@@ -46,6 +48,10 @@ public class BasketTests
         Assert.Equal(new[] { 1, 2, 3 }, rows.Select(x => x.Id));
         Assert.Equal(("width", "900 mm", "Width: 900 mm", -1, 0m), (rows[0].Key, rows[0].Value, rows[0].Content, rows[0].Quantity, rows[0].Price));
         Assert.Equal(("Steel", 210m), (rows[2].Value, rows[2].Price));
+
+        var unpriced = Details(BasketPhase.Ordering);
+        unpriced.MaterialDetail = unpriced.MaterialDetail with { Price = null };
+        Assert.Equal(0m, unpriced.GenerateBasketItemDetails<BasketItemDetailResponseDto>().Last().Price);
     }
 
     [Fact]

@@ -119,7 +119,7 @@ namespace MiveNo.Basket.ConfiguratorInterface.BasketItemDetails
 
             if ((bool)customPriceProp.GetValue(val) && priceProp != null)
             {
-                return (decimal)priceProp.GetValue(val);
+                return (decimal?)priceProp.GetValue(val) ?? decimal.Zero;
             }
 
             return decimal.Zero;

@@ -39,8 +39,7 @@ namespace MiveNo.Basket.ConfiguratorInterface.BasketOverview
 
             foreach (var group in basketItem.Groups)
             {
-                deepGuard++;
-                this.FillSingleElementsListWithNestedElements(group, deepGuard);
+                this.FillSingleElementsListWithNestedElements(group, (byte)(deepGuard + 1));
             }
 
             List<BasketItemDescriptionElement> generatedItems;

@@ -223,10 +223,8 @@ public abstract class OrcaServiceBase : IOrcaService
       if (customAttribute != null)
       {
         OrcaPropertyAttribute.LeafState? nullable = customAttribute.CurrentLeafState;
-        // The attribute's own leaf state wins, otherwise the inherited one applies. Because the
-        // parameter is reassigned, a state set on one property also applies to later siblings in
-        // this loop.
-        leafState = nullable ?? leafState;
+        // The attribute's own leaf state wins, otherwise the inherited one applies.
+        OrcaPropertyAttribute.LeafState? currentLeafState = nullable ?? leafState;
         string str;
         if (!string.IsNullOrEmpty(parentName))
           str = parentName + "." + customAttribute.Name;
@@ -241,15 +239,15 @@ public abstract class OrcaServiceBase : IOrcaService
         {
           // A complex property adds no entry of its own. It becomes the name prefix and parent
           // label for its children.
-          IEnumerable<DoorProperties> doorPropertiesList = (IEnumerable<DoorProperties>) this.BuildPropertiesForType(property.PropertyType, name, customAttribute.Label, parentLabelImportant, leafState);
+          IEnumerable<DoorProperties> doorPropertiesList = (IEnumerable<DoorProperties>) this.BuildPropertiesForType(property.PropertyType, name, customAttribute.Label, parentLabelImportant, currentLeafState);
           source.AddRange(doorPropertiesList);
         }
         else
         {
           string label;
-          if (leafState.HasValue)
+          if (currentLeafState.HasValue)
           {
-            nullable = leafState;
+            nullable = currentLeafState;
             OrcaPropertyAttribute.LeafState? nullable1 = nullable;
             OrcaPropertyAttribute.LeafState leafState1 = OrcaPropertyAttribute.LeafState.ActiveLeaf;
             // ActiveLeaf picks ActiveLeafLabel and any other state picks InactiveLeafLabel. A null
