@@ -40,17 +40,16 @@ public abstract class OrcaServiceBase : IOrcaService
   public virtual async Task<OrcaValidationResponse> ValidateConfiguration(OrcaValidationRequest orcaValidationRequest)
   {
     // GetRequiredService throws when no strategy is registered for OrcaValidationRequest.
-    IOrcaConversionStrategy<OrcaValidationRequest> required = _serviceProvider.GetRequiredService<IOrcaConversionStrategy<OrcaValidationRequest>>();
-    OrcaValidationRequest orca = orcaValidationRequest;
-    return await required.ConvertAsync(orca);
+    IOrcaConversionStrategy<OrcaValidationRequest> strategy = _serviceProvider.GetRequiredService<IOrcaConversionStrategy<OrcaValidationRequest>>();
+    return await strategy.ConvertAsync(orcaValidationRequest);
   }
 
   public virtual async Task<OrcaValidationResponse> ConvertToOrca<TConfiguration>(TConfiguration configuration)
   {
     // The strategy is chosen by the static type argument TConfiguration, not by the runtime type
     // of the argument.
-    IOrcaConversionStrategy<TConfiguration> required = _serviceProvider.GetRequiredService<IOrcaConversionStrategy<TConfiguration>>();
-    return await required.ConvertAsync(configuration);
+    IOrcaConversionStrategy<TConfiguration> strategy = _serviceProvider.GetRequiredService<IOrcaConversionStrategy<TConfiguration>>();
+    return await strategy.ConvertAsync(configuration);
   }
 
   public virtual async Task<CompareResponse> Compare(string first, string second)
@@ -71,25 +70,19 @@ public abstract class OrcaServiceBase : IOrcaService
     result.Differences = differences;
     IReadOnlyList<AttributePrice> firstDoorPrices = await GetAttributesPrices(firstDoor);
     IReadOnlyList<AttributePrice> secondDoorPrices = await GetAttributesPrices(secondDoor);
-    using (IEnumerator<Difference> enumerator = result.Differences.GetEnumerator())
+    foreach (Difference difference in result.Differences)
     {
-      while (enumerator.MoveNext())
+      // Parts are matched case-insensitively against the difference name, which is a dotted path
+      // for nested properties. Only the first match in each list is used.
+      AttributePrice firstPrice = firstDoorPrices.FirstOrDefault((AttributePrice p) => string.Equals(p.Part, difference.Name, StringComparison.InvariantCultureIgnoreCase));
+      AttributePrice secondPrice = secondDoorPrices.FirstOrDefault((AttributePrice p) => string.Equals(p.Part, difference.Name, StringComparison.InvariantCultureIgnoreCase));
+      // A missing price counts as different from a present one. First price 0 and second absent
+      // gives OldPrice 0 and NewPrice 0. When both are equal, the prices stay at their
+      // Difference defaults.
+      if (firstPrice?.Price != secondPrice?.Price)
       {
-        Difference difference = enumerator.Current;
-        // Parts are matched case-insensitively against the difference name, which is a dotted path
-        // for nested properties. Only the first match in each list is used.
-        AttributePrice firstPrice = firstDoorPrices.FirstOrDefault((AttributePrice p) => string.Equals(p.Part, difference.Name, StringComparison.InvariantCultureIgnoreCase));
-        AttributePrice secondPrice = secondDoorPrices.FirstOrDefault((AttributePrice p) => string.Equals(p.Part, difference.Name, StringComparison.InvariantCultureIgnoreCase));
-        decimal? price = firstPrice?.Price;
-        decimal? nullable = secondPrice?.Price;
-        // A missing price counts as different from a present one. First price 0 and second absent
-        // gives OldPrice 0 and NewPrice 0. When both are equal, the prices stay at their
-        // Difference defaults.
-        if (!(price.GetValueOrDefault() == nullable.GetValueOrDefault() & price.HasValue == nullable.HasValue))
-        {
-          difference.OldPrice = firstPrice?.Price ?? Decimal.Zero;
-          difference.NewPrice = secondPrice?.Price ?? Decimal.Zero;
-        }
+        difference.OldPrice = firstPrice?.Price ?? Decimal.Zero;
+        difference.NewPrice = secondPrice?.Price ?? Decimal.Zero;
       }
     }
     return result;
@@ -100,7 +93,7 @@ public abstract class OrcaServiceBase : IOrcaService
     List<Difference> differenceList = new List<Difference>();
     // Only reachable with nulls at the top level, because nested null values are handled below
     // before any recursion.
-    if ((object) obj1 == null || (object) obj2 == null)
+    if (obj1 == null || obj2 == null)
       return differenceList;
     // Properties come from obj1's runtime type and are also read from obj2, so both must be of
     // that type for GetValue to succeed.
@@ -108,10 +101,10 @@ public abstract class OrcaServiceBase : IOrcaService
     {
       // Skip entries are compared with the lower-cased simple property name at every depth, so
       // they must be written in lower case.
-      if (!((IEnumerable<string>) propertiesToSkip).Contains<string>(property.Name.ToLower()))
+      if (!propertiesToSkip.Contains(property.Name.ToLower()))
       {
-        object obj1Value = property.GetValue((object) obj1);
-        object obj2Value = property.GetValue((object) obj2);
+        object obj1Value = property.GetValue(obj1);
+        object obj2Value = property.GetValue(obj2);
         // Parent "Frame" and property "Width" give "Frame.Width".
         string propertyName = string.IsNullOrEmpty(parentProperty) ? property.Name : parentProperty + "." + property.Name;
         if (obj1Value == null || obj2Value == null)
@@ -138,9 +131,9 @@ public abstract class OrcaServiceBase : IOrcaService
             });
         }
         else if (typeof (IEnumerable).IsAssignableFrom(property.PropertyType))
-          differenceList.AddRange((IEnumerable<Difference>) CompareCollections(obj1Value, obj2Value, propertiesToSkip, propertyName));
+          differenceList.AddRange(CompareCollections(obj1Value, obj2Value, propertiesToSkip, propertyName));
         else
-          differenceList.AddRange((IEnumerable<Difference>) CompareObjects(obj1Value, obj2Value, propertiesToSkip, propertyName));
+          differenceList.AddRange(CompareObjects(obj1Value, obj2Value, propertiesToSkip, propertyName));
       }
     }
     return differenceList;
@@ -158,20 +151,20 @@ public abstract class OrcaServiceBase : IOrcaService
   public static string GetPropertyType(Type type, string? propertyName = null)
   {
     // A null type throws OrcaArgumentNullException.
-    if ((object) type == null)
+    if (type == null)
       throw new OrcaArgumentNullException(nameof (type));
     if (!string.IsNullOrWhiteSpace(propertyName))
     {
       // Only a public property whose name matches exactly is found. An unknown name throws
       // OrcaPropertyTypeNotFoundException.
       Type propertyType = type.GetProperty(propertyName)?.PropertyType;
-      if ((object) propertyType == null)
+      if (propertyType == null)
         throw new OrcaPropertyTypeNotFoundException(propertyName!);
       type = propertyType;
     }
     // Nullable types are unwrapped, so int? gives "integer".
     if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof (Nullable<>))
-      return OrcaServiceBase.GetPropertyType(((IEnumerable<Type>) type.GetGenericArguments()).FirstOrDefault<Type>());
+      return GetPropertyType(type.GetGenericArguments().FirstOrDefault());
     // Enums are checked before the type code, which would otherwise report their underlying
     // integer type.
     if (type.IsEnum)
@@ -199,22 +192,22 @@ public abstract class OrcaServiceBase : IOrcaService
   /// <summary>
   /// The four names the switch in GetPropertyType can return for built-in types.
   /// </summary>
-  public static readonly string[] KnownPrimitives = new string[4]{ "bool", "string", "integer", "number" };
+  public static readonly string[] KnownPrimitives = new string[] { "bool", "string", "integer", "number" };
 
-  public virtual List<DoorProperties> AddProperties(System.Type type)
+  public virtual List<DoorProperties> AddProperties(Type type)
   {
     // The root starts with no name prefix, no labels and no leaf state.
-    return this.BuildPropertiesForType(type, (string) null, (string) null, new List<string>(), new OrcaPropertyAttribute.LeafState?());
+    return this.BuildPropertiesForType(type, null, null, new List<string>(), null);
   }
 
   private List<DoorProperties> BuildPropertiesForType(
-    System.Type type,
+    Type type,
     string parentName,
     string parentLabel,
     List<string> parentLabels,
     OrcaPropertyAttribute.LeafState? leafState)
   {
-    List<DoorProperties> source = new List<DoorProperties>();
+    List<DoorProperties> properties = new List<DoorProperties>();
     foreach (PropertyInfo property in type.GetProperties())
     {
       // Properties without OrcaPropertyAttribute are left out entirely, including anything nested
@@ -222,45 +215,38 @@ public abstract class OrcaServiceBase : IOrcaService
       OrcaPropertyAttribute customAttribute = property.GetCustomAttribute<OrcaPropertyAttribute>();
       if (customAttribute != null)
       {
-        OrcaPropertyAttribute.LeafState? nullable = customAttribute.CurrentLeafState;
         // The attribute's own leaf state wins, otherwise the inherited one applies.
-        OrcaPropertyAttribute.LeafState? currentLeafState = nullable ?? leafState;
-        string str;
+        OrcaPropertyAttribute.LeafState? currentLeafState = customAttribute.CurrentLeafState ?? leafState;
+        string name;
         if (!string.IsNullOrEmpty(parentName))
-          str = parentName + "." + customAttribute.Name;
+          name = parentName + "." + customAttribute.Name;
         else
-          str = customAttribute.Name;
-        string name = str;
+          name = customAttribute.Name;
         // A fresh copy per property keeps sibling branches from sharing one ancestor label list.
-        List<string> parentLabelImportant = new List<string>(parentLabels);
+        List<string> propertyParentLabels = new List<string>(parentLabels);
         if (parentLabel != null)
-          parentLabelImportant.Add(parentLabel);
+          propertyParentLabels.Add(parentLabel);
         if (customAttribute.IsComplexType)
         {
           // A complex property adds no entry of its own. It becomes the name prefix and parent
           // label for its children.
-          IEnumerable<DoorProperties> doorPropertiesList = (IEnumerable<DoorProperties>) this.BuildPropertiesForType(property.PropertyType, name, customAttribute.Label, parentLabelImportant, currentLeafState);
-          source.AddRange(doorPropertiesList);
+          properties.AddRange(this.BuildPropertiesForType(property.PropertyType, name, customAttribute.Label, propertyParentLabels, currentLeafState));
         }
         else
         {
           string label;
           if (currentLeafState.HasValue)
           {
-            nullable = currentLeafState;
-            OrcaPropertyAttribute.LeafState? nullable1 = nullable;
-            OrcaPropertyAttribute.LeafState leafState1 = OrcaPropertyAttribute.LeafState.ActiveLeaf;
             // ActiveLeaf picks ActiveLeafLabel and any other state picks InactiveLeafLabel. A null
             // label falls back to parentLabel, and Label is ignored while a leaf state is set.
-            string str1 = ((nullable1.GetValueOrDefault() != leafState1 ? 0 : (nullable1.HasValue ? 1 : 0)) != 0 ? customAttribute.ActiveLeafLabel : customAttribute.InactiveLeafLabel) ?? parentLabel;
-            label = str1;
+            label = (currentLeafState == OrcaPropertyAttribute.LeafState.ActiveLeaf ? customAttribute.ActiveLeafLabel : customAttribute.InactiveLeafLabel) ?? parentLabel;
           }
           else
             label = customAttribute.Label ?? parentLabel;
           // Type is taken from the attribute, not from the reflected property type.
-          source.Add(new DoorProperties()
+          properties.Add(new DoorProperties()
           {
-            ParentLabels = parentLabelImportant.ToArray(),
+            ParentLabels = propertyParentLabels.ToArray(),
             Label = label,
             Name = name,
             Type = customAttribute.Type
@@ -268,6 +254,6 @@ public abstract class OrcaServiceBase : IOrcaService
         }
       }
     }
-    return source;
+    return properties;
   }
 }
