@@ -42,9 +42,7 @@ namespace MiveNo.Basket.ConfiguratorInterface.BasketOverview
                 this.FillSingleElementsListWithNestedElements(group, (byte)(deepGuard + 1));
             }
 
-            List<BasketItemDescriptionElement> generatedItems;
-
-            generatedItems = basketItem
+            var generatedItems = basketItem
                     .Groups
                     .Where(x => x.Elements?.Any() == true)
                     .SelectMany(x => x.Elements)

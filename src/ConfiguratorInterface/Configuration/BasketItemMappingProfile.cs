@@ -3,7 +3,7 @@ namespace MiveNo.Basket.ConfiguratorInterface.Configuration
     using AutoMapper;
     using MiveNo.Basket.ConfiguratorInterface.Common;
 
-    public abstract class BasketItemMappingProfile<TSource, Tdestination> : Profile
+    public abstract class BasketItemMappingProfile<TSource, TDestination> : Profile
     {
         public BasketItemMappingProfile()
         {
@@ -20,7 +20,7 @@ namespace MiveNo.Basket.ConfiguratorInterface.Configuration
             this.CreateMap<decimal, BasketItemDataProperty>()
                 .ForMember(d => d.Value, opt => opt.MapFrom(src => src.ToString()));
 
-            this.CreateMap<TSource, Tdestination>();
+            this.CreateMap<TSource, TDestination>();
         }
     }
 }
